@@ -1,5 +1,3 @@
-using Events;
-using StateSystem;
 using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;

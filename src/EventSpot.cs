@@ -136,6 +136,16 @@ public class EventSpot : MonoBehaviour /* makes it so Unity can use it to handle
         }
     }
      
+    /* returns a random point inside the bounds of coll, at floor height,
+       for an attending NPC to walk to */
+    public Vector3 getRandomSpot()
+    {
+        Bounds area = coll.bounds;
+        return new Vector3(UnityEngine.Random.Range(area.min.x, area.max.x), 
+                           transform.position.y, 
+                           UnityEngine.Random.Range(area.min.z, area.max.z));
+    }
+
     /* returns true if the current status has reached the given one */
     public bool StateIsOrWas(EventStatus es)
     {

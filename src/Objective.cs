@@ -32,10 +32,3 @@ public enum ObjectiveEnum
     StealPaintingFarRight,
     StealPaintingMidRight
 }
-
-enum PossibleObjectives
-{
-    StealPainting,
-    Phone,
-    Guestbook
-}

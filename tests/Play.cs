@@ -1,0 +1,51 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.PlayerLoop;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// The engine stand-in is one global state, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Drives the example's game as a player would, one command at a time.</summary>
+static class Play
+{
+    public static void Launch(int seed = 1)
+    {
+        Game.Start(seed);
+    }
+
+    public static void Do(params string[] commands)
+    {
+        foreach (var command in commands)
+        {
+            Game.Execute(command);
+        }
+    }
+
+    /// <summary>Plugs in two gamepads, starts a round from the menu's telephone and joins both.</summary>
+    public static void Round(int seed = 1)
+    {
+        Launch(seed);
+        Do("joystick 0 Pad", "joystick 1 Pad", "wait 1.1", "mouse down Telephone", "wait 1.2",
+            "press controller_0_aButton", "press controller_1_aButton", "wait 0.1");
+    }
+
+    /// <summary>Builds a scene of the test's own and loads it.</summary>
+    public static void Scene(System.Action build)
+    {
+        SceneManager.Register("Test", build);
+        SceneManager.LoadScene("Test");
+        FrameLoop.Step();
+    }
+
+    public static T Find<T>(string name = null) where T : Component
+    {
+        return Object.FindObjectsOfType<T>().First(c => name == null || c.name == name);
+    }
+
+    public static PlayerInstance.Player Player(int controller)
+    {
+        return Object.FindObjectsOfType<PlayerInstance.Player>().Single(p => p.ControllerIndex == controller);
+    }
+}
