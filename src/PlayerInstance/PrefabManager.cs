@@ -140,10 +140,7 @@ namespace PlayerInstance
             {
                 Transform t = m_entrances[UnityEngine.Random.Range(0, m_entrances.Count)];
 
-                // GetRandomNotUsedObjectNpc already adds to m_instantiatedObjects, so each NPC is
-                // listed twice here.
-                m_instantiatedObjects
-                    .Add(GetRandomNotUsedObjectNpc(t.position, t.rotation));
+                GetRandomNotUsedObjectNpc(t.position, t.rotation);
             }
             
             FindObjectOfType<ObjectiveManager>().AddPlayerObjectives(m_instantiatedObjects, m_instantiatedPlayers);
