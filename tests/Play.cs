@@ -44,6 +44,37 @@ static class Play
         return Object.FindObjectsOfType<T>().First(c => name == null || c.name == name);
     }
 
+    /// <summary>Taps a gamepad button and runs the frame that reads it.</summary>
+    public static void Press(int controller, string button)
+    {
+        Do("press controller_" + controller + "_" + button, "wait 0.02");
+    }
+
+    /// <summary>Holds the stick toward the target until the player is near it, then lets go.</summary>
+    public static void WalkTo(int controller, Vector3 target)
+    {
+        var player = Player(controller).transform;
+        for (int i = 0; i < 1000 && Vector3.Distance(player.position, target) > 1f; i++)
+        {
+            var way = (target - player.position).normalized;
+            Input.SetAxis("controller_" + controller + "_leftStickX", way.x);
+            Input.SetAxis("controller_" + controller + "_leftStickY", way.z);
+            FrameLoop.Step();
+        }
+        Input.SetAxis("controller_" + controller + "_leftStickX", 0);
+        Input.SetAxis("controller_" + controller + "_leftStickY", 0);
+        Do("wait 0.5");
+    }
+
+    /// <summary>Runs the frames until the game clock shows the given time.</summary>
+    public static void Until(int hour, int minute)
+    {
+        while (Timeline.GetClockHour(Timeline.Instance.clockTime) != hour || Timeline.GetClockMinute(Timeline.Instance.clockTime) != minute)
+        {
+            FrameLoop.Step();
+        }
+    }
+
     public static PlayerInstance.Player Player(int controller)
     {
         return Object.FindObjectsOfType<PlayerInstance.Player>().Single(p => p.ControllerIndex == controller);
