@@ -24,6 +24,7 @@ public static class Game
     /// <summary>A new launch of the game: fresh assets, the scenes registered, "Menu" loaded.</summary>
     public static void Start(int seed)
     {
+        FrameLoop.Restart();
         UnityEngine.Random.InitState(seed);
         assets = new Assets();
         NavMesh.floor = new Bounds(Vector3.zero, new Vector3(20, 0, 20));

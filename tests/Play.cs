@@ -31,6 +31,13 @@ static class Play
             "press controller_0_aButton", "press controller_1_aButton", "wait 0.1");
     }
 
+    /// <summary>Keeps the crowd from starting jobs by chance, so that only the players act.</summary>
+    public static void Calm()
+    {
+        var jobs = Find<JobManager>();
+        jobs.goToCheerChance = jobs.goToCheerPlayerChance = jobs.goToSpecialSpotChance = 0;
+    }
+
     /// <summary>Builds a scene of the test's own and loads it.</summary>
     public static void Scene(System.Action build)
     {
@@ -50,20 +57,20 @@ static class Play
         Do("press controller_" + controller + "_" + button, "wait 0.02");
     }
 
-    /// <summary>Holds the stick toward the target until the player is near it, then lets go.</summary>
-    public static void WalkTo(int controller, Vector3 target)
+    /// <summary>Holds the stick toward the target, even a moving one, until the player is near it.</summary>
+    public static void WalkTo(int controller, Transform target)
     {
         var player = Player(controller).transform;
-        for (int i = 0; i < 1000 && Vector3.Distance(player.position, target) > 1f; i++)
+        for (int i = 0; i < 1000 && Vector3.Distance(player.position, target.position) > 1f; i++)
         {
-            var way = (target - player.position).normalized;
+            var way = (target.position - player.position).normalized;
             Input.SetAxis("controller_" + controller + "_leftStickX", way.x);
             Input.SetAxis("controller_" + controller + "_leftStickY", way.z);
             FrameLoop.Step();
         }
         Input.SetAxis("controller_" + controller + "_leftStickX", 0);
         Input.SetAxis("controller_" + controller + "_leftStickY", 0);
-        Do("wait 0.5");
+        FrameLoop.Step();
     }
 
     /// <summary>Runs the frames until the game clock shows the given time.</summary>

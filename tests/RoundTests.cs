@@ -96,7 +96,7 @@ public class RoundTests
         Play.Press(0, "yButton");
         Assert.True(Play.Player(1).GetComponent<Drink>().m_drinkPoisened);
         Play.Press(1, "xButton");
-        Play.WalkTo(0, Play.Find<Interaction.Guestbook>().transform.position);
+        Play.WalkTo(0, Play.Find<Interaction.Guestbook>().transform);
         Play.Press(0, "aButton");
         Play.Until(0, 0);
         Play.Do("wait 4");
