@@ -8,11 +8,6 @@ public class CrowdTests
 {
     static NpcScript[] Npcs { get { return Object.FindObjectsOfType<NpcScript>(); } }
 
-    static bool InState(Component component, string state)
-    {
-        return component.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state);
-    }
-
     [Fact]
     public void KeysMakeTheCrowdCheerPairUpAndComeToCheerAPlayer()
     {
@@ -26,7 +21,7 @@ public class CrowdTests
         Play.Do("key K", "wait 0.02");
         Assert.All(Npcs, n => Assert.Equal(NpcScript.NpcState.suspended, n.npcState));
         Play.Do("wait 1.5");
-        Assert.Contains(Npcs, n => InState(n, "LorroniaCheers") || InState(n, "LorroniaDrink"));
+        Assert.Contains(Npcs, n => Play.InState(n, "LorroniaCheers") || Play.InState(n, "LorroniaDrink"));
         Play.Do("wait 3");
         Assert.All(Npcs, n => Assert.Equal(NpcScript.NpcState.idle, n.npcState));
 
@@ -34,7 +29,7 @@ public class CrowdTests
         var pair = jobs.runningJobs.Select(j => j.npc).ToList();
         Assert.Equal(2, pair.Count);
         Play.Do("wait 3");
-        Assert.All(pair, n => Assert.True(InState(n, "LorroniaCheers")));
+        Assert.All(pair, n => Assert.True(Play.InState(n, "LorroniaCheers")));
         Play.Do("wait 7");
         Assert.All(pair, n => Assert.Null(n.currentJob));
         Assert.All(pair, n => Assert.Equal(NpcScript.NpcState.idle, n.npcState));
@@ -68,8 +63,8 @@ public class CrowdTests
 
         Play.Until(20, 1);
         Assert.Equal(EventSpot.EventStatus.running, eventSpot.eventStatus);
-        Assert.True(InState(telephone, "Ringing"));
-        Assert.True(InState(speaker, "Speaking"));
+        Assert.True(Play.InState(telephone, "Ringing"));
+        Assert.True(Play.InState(speaker, "Speaking"));
         Play.Do("wait 0.6");
         Assert.Contains(Object.FindObjectsOfType<AudioSource>(), s => s.name == "SpeechTrack0" && s.isPlaying);
         var area = eventSpot.coll.bounds;
@@ -82,8 +77,8 @@ public class CrowdTests
 
         Play.Until(20, 21);
         Assert.Equal(EventSpot.EventStatus.done, eventSpot.eventStatus);
-        Assert.True(InState(telephone, "Idle"));
-        Assert.True(InState(speaker, "Idle"));
+        Assert.True(Play.InState(telephone, "Idle"));
+        Assert.True(Play.InState(speaker, "Idle"));
         Play.Do("wait 2.1");
         Assert.All(eventSpot.attendingNPCs, n => Assert.Equal(NpcScript.NpcState.idle, n.npcState));
     }

@@ -82,6 +82,11 @@ static class Play
         }
     }
 
+    public static bool InState(Component component, string state)
+    {
+        return component.GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state);
+    }
+
     public static PlayerInstance.Player Player(int controller)
     {
         return Object.FindObjectsOfType<PlayerInstance.Player>().Single(p => p.ControllerIndex == controller);

@@ -17,11 +17,6 @@ public class PlayerTests
         return Object.FindObjectsOfType<AudioSource>().Any(s => s.outputAudioMixerGroup == group && s.isPlaying);
     }
 
-    static bool InState(Component component, string state)
-    {
-        return component.GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state);
-    }
-
     [Fact]
     public void TheLeftStickWalksThePlayerAndABlockedPlayerStandsStill()
     {
@@ -48,7 +43,7 @@ public class PlayerTests
         Play.Press(0, "aButton");
 
         Assert.True(Completed(player, ObjectiveEnum.Guestbook));
-        Assert.True(InState(Play.Find<Guestbook>(), "Writing"));
+        Assert.True(Play.InState(Play.Find<Guestbook>(), "Writing"));
         Play.Do("wait 0.02");
         Assert.Equal(new Color(0, 1, 0, 1), player.objectives.Single(o => o.completed).uiObjective.background.color);
     }
@@ -66,7 +61,7 @@ public class PlayerTests
         Assert.False(Completed(Play.Player(1), ObjectiveEnum.Phone));
         Play.WalkTo(1, Play.Find<Guestbook>().transform);
         Play.Press(1, "aButton");
-        Assert.True(InState(Play.Find<Guestbook>(), "Idle"));
+        Assert.True(Play.InState(Play.Find<Guestbook>(), "Idle"));
 
         Play.WalkTo(1, telephone.transform);
         Play.Until(20, 1);
@@ -131,7 +126,7 @@ public class PlayerTests
         Assert.True(Play.Player(1).Blocked);
         Play.Do("wait 1.1");
         Assert.Equal(Player.PlayerState.Dead, Play.Player(1).CurrentPlayerState);
-        Assert.True(InState(Play.Player(1), "Die"));
+        Assert.True(Play.InState(Play.Player(1), "Die"));
         var glass = Play.Find<MagnifyingGlass>().transform;
         Assert.Same(Camera.main.transform, glass.parent);
 
@@ -190,6 +185,6 @@ public class PlayerTests
         Play.Do("wait 4");
         Assert.True(Play.Player(1).Cheered);
         Assert.Equal(NpcScript.NpcState.dead, npc.npcState);
-        Assert.True(InState(npc, "Die"));
+        Assert.True(Play.InState(npc, "Die"));
     }
 }

@@ -129,7 +129,7 @@ namespace UnityEngine
             {
                 foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (field.IsNotSerialized || field.IsInitOnly
+                    if (field.IsDefined(typeof(NonSerializedAttribute)) || field.IsInitOnly
                         || !(field.IsPublic || field.IsDefined(typeof(SerializeField))))
                     {
                         continue;
