@@ -38,19 +38,31 @@ public class RuleTests
     }
 
     [Fact]
-    public void SpecialSpotsAreDrawnByTheirChanceAndNoneFromAnEmptyList()
+    public void SpecialSpotsAreDrawnByTheirChanceVisitedByOneNpcAndNoneFromAnEmptyList()
     {
         Crowd();
         var draws = Enumerable.Range(0, 4000).Select(_ => Jobs.ChooseSpecialSpot().name).ToList();
         Assert.InRange(draws.Count(d => d == "Bar"), 2800, 3200);
         Assert.InRange(draws.Count(d => d == "Buffet"), 800, 1200);
 
-        var free = Jobs.getFreeNPCs(8);
+        var bar = Play.Find<SpecialSpot>("Bar");
+        Jobs.PrepareSpecialSpot(bar);
+        var visit = Jobs.runningJobs.Single();
+        var visitor = visit.npc;
+        for (int i = 0; i < 500 && Vector3.Distance(visitor.transform.position, bar.transform.position) > 1; i++)
+        {
+            Play.Do("wait 0.02");
+        }
+        Assert.Single(Jobs.runningJobs);
+        Assert.InRange(Vector3.Distance(visitor.transform.position, bar.transform.position), 0, 1);
+        Play.Do("wait 5");
+        Assert.Equal(Job.JobState.done, visit.jobState);
+
+        int running = Jobs.runningJobs.Count;
         Jobs.specialSpots.Clear();
-        Jobs.getFreeNPCs(0).AddRange(free);
-        Jobs.PrepareSpecialSpot(Jobs.ChooseSpecialSpot());
         Assert.Null(Jobs.ChooseSpecialSpot());
-        Assert.Empty(Jobs.runningJobs);
+        Jobs.PrepareSpecialSpot(null);
+        Assert.Equal(running, Jobs.runningJobs.Count);
     }
 
     [Fact]
