@@ -141,8 +141,8 @@ public class EventSpot : MonoBehaviour /* makes it so Unity can use it to handle
     public Vector3 getRandomSpot()
     {
         Bounds area = coll.bounds;
-        return new Vector3(UnityEngine.Random.Range(area.min.x, area.max.x), 
-                           transform.position.y, 
+        return new Vector3(UnityEngine.Random.Range(area.min.x, area.max.x),
+                           transform.position.y,
                            UnityEngine.Random.Range(area.min.z, area.max.z));
     }
 
