@@ -334,7 +334,7 @@ namespace UnityEngine
 
         public Quaternion rotation { get { return m_rotation; } set { m_rotation = value; } }
 
-        public Transform parent { get { return m_parent; } set { SetParent(value); } }
+        public Transform parent { get { return m_parent; } }
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
