@@ -116,8 +116,9 @@ namespace UnityEngine
             }
             foreach (var child in source.transform.children)
             {
-                CopyTree(child.gameObject, map).transform.m_parent = copy.transform;
-                copy.transform.children.Add(((GameObject)map[child.gameObject]).transform);
+                var childCopy = CopyTree(child.gameObject, map);
+                childCopy.transform.m_parent = copy.transform;
+                copy.transform.children.Add(childCopy.transform);
             }
             return copy;
         }
@@ -265,9 +266,14 @@ namespace UnityEngine
         /// <summary>Calls the method of that name, private ones too, on every behaviour of this object.</summary>
         public void SendMessage(string methodName)
         {
+            Broadcast(methodName);
+        }
+
+        internal void Broadcast(string methodName, params object[] args)
+        {
             foreach (var behaviour in components.OfType<MonoBehaviour>().ToList())
             {
-                World.Call(behaviour, methodName);
+                World.Call(behaviour, methodName, args);
             }
         }
     }
