@@ -49,5 +49,26 @@ public class ControllerTests
         Play.Do("joystick 1", "wait 1", "axis controller_1_leftStickY 1");
         Assert.Equal(0f, controllers.GetAxisForObject("leftStickY", player));
         Play.Do("axis controller_1_leftStickY 0");
+
+        // A player whose gamepad is gone takes the next one plugged in.
+        Play.Do("joystick 3 Pad", "wait 1.1", "axis controller_3_leftStickY 1");
+        Assert.Equal(1f, controllers.GetAxisForObject("leftStickY", player));
+        Play.Do("axis controller_3_leftStickY 0");
+    }
+
+    [Fact]
+    public void OnlyTheFourInputSlotsAreTakenSoAFifthGamepadBringsInNoPlayer()
+    {
+        Play.Launch();
+        var controllers = Game.assets.controllerManager;
+        Play.Do("joystick 0 Pad", "joystick 1 Pad", "joystick 2 Pad", "joystick 3 Pad", "joystick 4 Pad", "wait 1.1",
+            "mouse down Telephone", "wait 1.2", "press controller_0_aButton", "press controller_1_aButton",
+            "press controller_2_aButton", "press controller_3_aButton", "press controller_4_aButton", "wait 0.1");
+        Assert.Equal(4, Object.FindObjectsOfType<PlayerInstance.Player>().Length);
+        Assert.False(controllers.IsRegistered(4));
+
+        Play.Do("joystick 0", "wait 1.1");
+        controllers.GetInputsForObject(Play.Player(0).gameObject);
+        Assert.False(controllers.IsRegistered(4));
     }
 }

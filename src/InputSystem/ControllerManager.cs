@@ -78,7 +78,8 @@ namespace InputSystem
 
 			if (controllerNames.Length > 0)
 			{
-				for (int i = 0; i < controllerNames.Length; i++)
+				// Only the four input slots are polled; a gamepad beyond them is not taken.
+				for (int i = 0; i < controllerNames.Length && i < m_controllerInputs.Length; i++)
 				{
 					if (String.IsNullOrEmpty(controllerNames[i]) == false)
 					{
@@ -289,8 +290,8 @@ namespace InputSystem
 			// input query.
 			if (m_nextControllerAvailable != -1)
 			{
-				// Dictionary.Add throws if this GameObject is already registered.
-				m_playercontrollerDictionary.Add(p, m_nextControllerAvailable);
+				// A player whose controller was disconnected is moved to the free one.
+				m_playercontrollerDictionary[p] = m_nextControllerAvailable;
 				m_nextControllerAvailable = GetNextAvailableController();
 			}
 		}
@@ -314,11 +315,11 @@ namespace InputSystem
 		/// </summary>
 		int GetNextAvailableController()
 		{
-			// This returns the lowest joystick slot not assigned to any player, or -1 when every
-			// slot is taken.
+			// This returns the lowest of the four joystick slots not assigned to any player, or -1
+			// when every slot is taken.
 			string[] controllerNames = Input.GetJoystickNames();
 			//Check for the next controller available for any future player
-			for (int i = 0; i < controllerNames.Length; i++)
+			for (int i = 0; i < controllerNames.Length && i < m_controllerInputs.Length; i++)
 			{
 				if (m_playercontrollerDictionary.ContainsValue(i) == false)
 				{
