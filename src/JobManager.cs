@@ -64,7 +64,7 @@ public class JobManager : MonoBehaviour
     void FixedUpdate()
     {
         float r = UnityEngine.Random.Range(0.0f, 1.0f);
-        if (r <= goToSpecialSpotChance) {
+        if (allowSpeaiclSpots && r <= goToSpecialSpotChance) {
             PrepareSpecialSpot(ChooseSpecialSpot());
         }
 
@@ -111,7 +111,7 @@ public class JobManager : MonoBehaviour
             });
             // Each NPC starts its walk at a random time inside the prepare window, so the crowd
             // trickles in instead of arriving together.
-            n.AssignJob(j, UnityEngine.Random.Range(eventSpot.startPrepareH,eventSpot.endPrepareH),UnityEngine.Random.Range(eventSpot.startPrepareM,eventSpot.endPrepareM));
+            n.AssignJob(j, 0, UnityEngine.Random.Range(eventSpot.startPrepareH*60+eventSpot.startPrepareM,eventSpot.endPrepareH*60+eventSpot.endPrepareM));
             eventSpot.attendingNPCs.Add(n);
             runningJobs.Add(j);
         }

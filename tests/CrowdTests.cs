@@ -28,9 +28,15 @@ public class CrowdTests
         Play.Do("key L", "wait 0.02");
         var pair = jobs.runningJobs.Select(j => j.npc).ToList();
         Assert.Equal(2, pair.Count);
-        Play.Do("wait 3");
-        Assert.All(pair, n => Assert.True(Play.InState(n, "LorroniaCheers")));
-        Play.Do("wait 7");
+        // Each of the pair cheers once both stand together, after a short random pause.
+        var cheered = new System.Collections.Generic.HashSet<NpcScript>();
+        for (int i = 0; i < 250; i++)
+        {
+            Play.Do("wait 0.02");
+            cheered.UnionWith(pair.Where(n => Play.InState(n, "LorroniaCheers")));
+        }
+        Assert.Equal(2, cheered.Count);
+        Play.Do("wait 5");
         Assert.All(pair, n => Assert.Null(n.currentJob));
         Assert.All(pair, n => Assert.Equal(NpcScript.NpcState.idle, n.npcState));
 
@@ -81,5 +87,23 @@ public class CrowdTests
         Assert.True(Play.InState(speaker, "Idle"));
         Play.Do("wait 2.1");
         Assert.All(eventSpot.attendingNPCs, n => Assert.Equal(NpcScript.NpcState.idle, n.npcState));
+    }
+
+    [Fact]
+    public void TheEventsCrowdSetsOffWithinAPrepareWindowThatCrossesTheHour()
+    {
+        Play.Round();
+        Play.Calm();
+        var eventSpot = Play.Find<EventSpot>();
+        eventSpot.startPrepareM = 50;
+        eventSpot.endPrepareH = 1;
+        eventSpot.endPrepareM = 5;
+        Play.Until(19, 41);
+        var jobs = eventSpot.attendingNPCs.Select(n => n.currentJob).ToList();
+        Assert.NotEmpty(jobs);
+        Play.Until(19, 49);
+        Assert.All(jobs, j => Assert.Equal(Job.JobState.idle, j.jobState));
+        Play.Until(20, 6);
+        Assert.All(jobs, j => Assert.NotEqual(Job.JobState.idle, j.jobState));
     }
 }
