@@ -147,7 +147,7 @@ public class ObjectiveManager : MonoBehaviour
     )
     {
         #region NEW CODE
-        for (int i = 0; i < playerInstances.Count; i++)
+        foreach (int i in playerInstances.Select(p => p.GetComponent<Player>().ControllerIndex))
         {
             var objectivesForCPlayers = new LinkedList<string> { };
             // The last slot is left empty here and later filled with the meet objective.
@@ -165,13 +165,12 @@ public class ObjectiveManager : MonoBehaviour
            objectives for the players passed, one can obtain them this way, 
            */
         int[] allShuffledValues = Enumerable.Repeat(-1, 4).ToArray();
-        for (int i = 0; i < playerInstances.Count; ++i)
+        foreach (int i in playerInstances.Select(p => p.GetComponent<Player>().ControllerIndex))
         {
             // retrieve the correct playerInstance
             GameObject playerInstance = null;
 
-            // Player i is found by controller index, which assumes controller indices run
-            // 0..Count-1.
+            // Player i is the one on controller index i.
             foreach (var it in playerInstances)
             {
                 if (it.GetComponent<Player>().ControllerIndex == i)
@@ -182,9 +181,16 @@ public class ObjectiveManager : MonoBehaviour
             }
 
             var tNext = UnityEngine.Random.Range(0, allObjectInstances.Count);
+            // When only this player's own character is left, it takes an earlier player's pick
+            // and hands that player its own character instead, so the loop below ends.
+            int own = allObjectInstances.IndexOf(playerInstance);
+            int earlier = Array.FindIndex(allShuffledValues, v => v >= 0);
+            if (earlier >= 0 && Enumerable.Range(0, allObjectInstances.Count).Except(allShuffledValues).SequenceEqual(new[] { own }))
+            {
+                tNext = allShuffledValues[earlier];
+                allShuffledValues[earlier] = own;
+            }
 
-            // This loop only ends if there are at least as many candidates as players, excluding
-            // each player's own character. Otherwise it keeps drawing forever.
             while (/* Check if this value has already been taken, and 
                       re-search for an unique value randomly */
                 allShuffledValues.Contains(tNext)
@@ -199,7 +205,7 @@ public class ObjectiveManager : MonoBehaviour
             allShuffledValues[i] = tNext;
         }
         /* Let the last objectives come in action... */
-        for (int i = 0; i < playerInstances.Count; i++)
+        foreach (int i in playerInstances.Select(p => p.GetComponent<Player>().ControllerIndex))
         {
             GameObject meetCharacter = allObjectInstances[allShuffledValues[i]];
 

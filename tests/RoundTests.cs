@@ -64,6 +64,28 @@ public class RoundTests
     }
 
     [Fact]
+    public void PlayersOnAnyGamepadSlotsMeetOneAnotherEachWhenNoNpcCameIn()
+    {
+        // Seed 12 leaves the last player only its own character to draw.
+        Play.Launch(12);
+        Assets.Set(Game.assets.prefabManager, "m_numberOfNpcSpawns", 0);
+        Play.Do("joystick 0 Pad", "joystick 2 Pad", "joystick 3 Pad", "wait 1.1", "mouse down Telephone", "wait 1.2",
+            "press controller_0_aButton", "press controller_2_aButton", "press controller_3_aButton", "wait 0.1");
+        // Drawing the guests to meet hung once only a player's own character was left.
+        var closing = System.Threading.Tasks.Task.Run(() => Play.Until(19, 16));
+        Assert.True(closing.Wait(10000));
+
+        var players = Object.FindObjectsOfType<Player>();
+        Assert.Equal(3, players.Select(p => p.objectives[2].playerToCheer).Distinct().Count());
+        foreach (var player in players)
+        {
+            Assert.NotEqual(player.gameObject, player.objectives[2].playerToCheer);
+            var rows = Play.Find<UIObjectiveList>("ObjectiveList" + player.ControllerIndex).GetComponentsInChildren<UIObjective>();
+            Assert.Equal(player.objectives.Select(o => o.uiObjective), rows);
+        }
+    }
+
+    [Fact]
     public void AtMidnightPlayersFreezeTheirResultsAreKeptAndTheWinScreenLoads()
     {
         Play.Round();
