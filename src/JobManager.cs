@@ -163,7 +163,8 @@ public class JobManager : MonoBehaviour
         location += l;
 
         foreach (NpcScript n in participants){
-            Vector3 spot = location + new Vector3(UnityEngine.Random.Range(-0.5f, 0.5f), 0, UnityEngine.Random.Range(-0.5f, 0.5f));
+            // At most 0.99 apart, within the 1 unit that Task_WaitForParticipants waits for.
+            Vector3 spot = location + new Vector3(UnityEngine.Random.Range(-0.35f, 0.35f), 0, UnityEngine.Random.Range(-0.35f, 0.35f));
 
             Job j = new Job(this, n, new Task[]
             {

@@ -9,9 +9,9 @@ public class RuleTests
 {
     static JobManager Jobs { get { return Play.Find<JobManager>(); } }
 
-    static void Crowd()
+    static void Crowd(int seed = 1)
     {
-        Play.Round();
+        Play.Round(seed);
         Play.Calm();
         Play.Until(19, 16);
     }
@@ -78,6 +78,22 @@ public class RuleTests
 
         Play.Do("key L", "key M", "wait 0.02");
         Assert.Empty(Jobs.runningJobs);
+    }
+
+    [Fact]
+    public void EachPairSentToCheerStandsCloseEnoughToMeetAndComesBack()
+    {
+        // Seed 29: the second pair's spots once lay farther apart than the 1 unit they wait for.
+        Crowd(29);
+        for (int i = 0; i < 2; i++)
+        {
+            var before = Jobs.runningJobs.ToList();
+            Play.Do("key L", "wait 0.02");
+            var pair = Jobs.runningJobs.Except(before).ToList();
+            Play.Do("wait 12");
+            Assert.Equal(2, pair.Count);
+            Assert.All(pair, j => Assert.Equal(Job.JobState.done, j.jobState));
+        }
     }
 
     [Fact]
