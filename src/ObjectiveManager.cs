@@ -147,7 +147,9 @@ public class ObjectiveManager : MonoBehaviour
     )
     {
         #region NEW CODE
-        foreach (int i in playerInstances.Select(p => p.GetComponent<Player>().ControllerIndex))
+        // Each player's objectives and list are found by its controller index.
+        var controllerIndices = playerInstances.Select(p => p.GetComponent<Player>().ControllerIndex).ToList();
+        foreach (int i in controllerIndices)
         {
             var objectivesForCPlayers = new LinkedList<string> { };
             // The last slot is left empty here and later filled with the meet objective.
@@ -165,7 +167,7 @@ public class ObjectiveManager : MonoBehaviour
            objectives for the players passed, one can obtain them this way, 
            */
         int[] allShuffledValues = Enumerable.Repeat(-1, 4).ToArray();
-        foreach (int i in playerInstances.Select(p => p.GetComponent<Player>().ControllerIndex))
+        foreach (int i in controllerIndices)
         {
             // retrieve the correct playerInstance
             GameObject playerInstance = null;
@@ -205,7 +207,7 @@ public class ObjectiveManager : MonoBehaviour
             allShuffledValues[i] = tNext;
         }
         /* Let the last objectives come in action... */
-        foreach (int i in playerInstances.Select(p => p.GetComponent<Player>().ControllerIndex))
+        foreach (int i in controllerIndices)
         {
             GameObject meetCharacter = allObjectInstances[allShuffledValues[i]];
 
