@@ -23,19 +23,19 @@ public class Task
     /// <summary>
     /// Suspending only changes this state; each subclass decides whether its coroutine checks it.
     /// </summary>
-    public TaskState curretTaskState = TaskState.idle;
+    public TaskState currentTaskState = TaskState.idle;
     public NpcScript npc;
     public bool repeatAfterSuspended;
 
     public void StartTask(MonoBehaviour mono)
     {
-        curretTaskState = TaskState.running;
+        currentTaskState = TaskState.running;
         mono.StartCoroutine(DoTask());
     }
 
     public void EndTask()
     {
-        curretTaskState = TaskState.done;
+        currentTaskState = TaskState.done;
     }
 
     public virtual IEnumerator DoTask()
@@ -47,7 +47,7 @@ public class Task
 
     public bool IsRunning()
     {
-        if (curretTaskState == TaskState.running)
+        if (currentTaskState == TaskState.running)
         {
             return true;
         }
@@ -57,7 +57,7 @@ public class Task
 
     public bool IsDone()
     {
-        if (curretTaskState == TaskState.done)
+        if (currentTaskState == TaskState.done)
         {
             return true;
         }
@@ -67,16 +67,16 @@ public class Task
 
     public virtual void SuspendTask()
     {
-        curretTaskState = TaskState.suspended;
+        currentTaskState = TaskState.suspended;
         
     }
     public virtual void UnSuspendTask()
     {
-        curretTaskState = TaskState.running;
+        currentTaskState = TaskState.running;
     }
     public bool IsSuspended()
     {
-        return curretTaskState == TaskState.suspended;
+        return currentTaskState == TaskState.suspended;
     }
 }
 
@@ -99,7 +99,7 @@ public class Task_Walk : Task
         {
             // Suspending stops the agent where it stands; UnSuspendTask sends it back toward the
             // saved destination.
-            if (curretTaskState == TaskState.suspended)
+            if (currentTaskState == TaskState.suspended)
             {
                 agent.destination = agent.transform.position;
                 yield return new WaitWhile(IsSuspended);
@@ -241,7 +241,7 @@ public class Task_Follow : Task
             // The target is re-read every frame so the NPC follows a moving object. Arrival is
             // measured to the target itself, not to the offset point.
             agent.destination = destination.transform.position + offset;
-            if (curretTaskState == TaskState.suspended)
+            if (currentTaskState == TaskState.suspended)
             {
                 agent.destination = agent.transform.position;
                 yield return new WaitWhile(IsSuspended);
