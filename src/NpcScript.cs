@@ -100,7 +100,7 @@ public class NpcScript : MonoBehaviour, Interaction.Cheerable
         return randomLocation;
     }
 
-    void SuspspendJob()
+    void SuspendJob()
     {
         Debug.Log("SuspendJob @" + Time.timeSinceLevelLoad);
 
@@ -117,7 +117,7 @@ public class NpcScript : MonoBehaviour, Interaction.Cheerable
         }
 
     }
-    void UnSuspspendJob()
+    void UnSuspendJob()
     {
         Debug.Log("UnSuspendJob @" + Time.timeSinceLevelLoad);
 
@@ -211,8 +211,8 @@ public class NpcScript : MonoBehaviour, Interaction.Cheerable
 
     IEnumerator DrinkCo() {
         // The job is paused during the drink and resumed afterwards; a poisoned NPC ends up dead,
-        // and UnSuspspendJob then leaves it that way.
-        SuspspendJob();
+        // and UnSuspendJob then leaves it that way.
+        SuspendJob();
 
         var drinkComp = GetComponent<PlayerInstance.Drink>();
         yield return drinkComp.Drinking(null);
@@ -222,7 +222,7 @@ public class NpcScript : MonoBehaviour, Interaction.Cheerable
             Debug.Log("___1");
         }
 
-        UnSuspspendJob();
+        UnSuspendJob();
     }
 
     IEnumerator CheerCo()
@@ -230,7 +230,7 @@ public class NpcScript : MonoBehaviour, Interaction.Cheerable
         // canResetNow stays true only while the cheer runs, so ResetJob after a finished cheer
         // changes nothing.
         canResetNow = true;
-        SuspspendJob();
+        SuspendJob();
 
         yield return new WaitForSeconds(UnityEngine.Random.Range(0.0f, 1.0f));
 
