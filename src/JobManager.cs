@@ -271,7 +271,7 @@ public class JobManager : MonoBehaviour
         NpcScript ppg = personalguy[0];
 
         // Only instantiated objects that carry a Player component are possible cheer targets.
-        List<GameObject> players = m_prefabManager.GetAllInstatiatedObjects().FindAll(delegate (GameObject gameObject)
+        List<GameObject> players = m_prefabManager.GetAllInstantiatedObjects().FindAll(delegate (GameObject gameObject)
             { return gameObject.GetComponentInChildren<Player>() != null; });
 
         if (players.Count == 0) {

@@ -34,7 +34,7 @@ public class RoundTests
     {
         Play.Round();
         Play.Until(19, 16);
-        var instantiated = Game.assets.prefabManager.GetAllInstatiatedObjects();
+        var instantiated = Game.assets.prefabManager.GetAllInstantiatedObjects();
         Assert.Equal(instantiated.Count, instantiated.Distinct().Count());
         Assert.Equal(Npcs + 2, instantiated.Count);
     }

@@ -20,7 +20,7 @@ namespace PlayerInstance
 
         [NonSerialized] private List<Transform> m_entrances = new List<Transform>();
         [NonSerialized] private int instantiatedPlayers;
-        [NonSerialized] private int instanstiatedNPCs;
+        [NonSerialized] private int instantiatedNPCs;
         [SerializeField] private int m_numberOfNpcSpawns = 30;
         [NonSerialized] private List<GameObject> m_instantiatedObjects = new List<GameObject>();
         [NonSerialized] private List<GameObject> m_instantiatedPlayers = new List<GameObject>();
@@ -31,7 +31,7 @@ namespace PlayerInstance
             // character×hat pool on its next call.
             m_freeCombinations = null;
             instantiatedPlayers = 0;
-            instanstiatedNPCs = 0;
+            instantiatedNPCs = 0;
             m_entrances = new List<Transform>();
             m_instantiatedObjects = new List<GameObject>();
             m_instantiatedPlayers = new List<GameObject>();
@@ -43,7 +43,7 @@ namespace PlayerInstance
             m_entrances.Add(entrance);
         }
 
-        public List<GameObject> GetAllInstatiatedObjects()
+        public List<GameObject> GetAllInstantiatedObjects()
         {
             return m_instantiatedObjects;
         }
@@ -104,7 +104,7 @@ namespace PlayerInstance
         public GameObject GetRandomNotUsedObjectNpc(Vector3 startPosition, Quaternion startRotation)
         {
             // Stops at m_numberOfNpcSpawns NPCs, default 30.
-            if (instanstiatedNPCs < m_numberOfNpcSpawns)
+            if (instantiatedNPCs < m_numberOfNpcSpawns)
             {
                 Combination comb = GetFreeCombination(true);
 
@@ -112,7 +112,7 @@ namespace PlayerInstance
 
                 if (comb != null)
                 {
-                    instanstiatedNPCs++;
+                    instantiatedNPCs++;
                     instance = Instantiate(m_npcPrefab, startPosition, startRotation);
 
                     GameObject char_instance = Instantiate(comb.CharacterPrefab, Vector3.zero, Quaternion.identity);
@@ -136,7 +136,7 @@ namespace PlayerInstance
         /// </summary>
         public void SpawnAllOtherNpcs()
         {
-            while (m_numberOfNpcSpawns > instanstiatedNPCs && m_freeCombinations.Count > 4 - instantiatedPlayers)
+            while (m_numberOfNpcSpawns > instantiatedNPCs && m_freeCombinations.Count > 4 - instantiatedPlayers)
             {
                 Transform t = m_entrances[UnityEngine.Random.Range(0, m_entrances.Count)];
 
