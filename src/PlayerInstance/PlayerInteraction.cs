@@ -36,7 +36,7 @@ namespace PlayerInstance
         [SerializeField] private Animator m_animator;
         [SerializeField] private GameObject poisonEffectPrefab;
         [SerializeField] private UnityEngine.Audio.AudioMixerGroup poisonSFXGroup;
-        private float m_posionCooldown = 0;
+        private float m_poisonCooldown = 0;
         [SerializeField] private float m_poisonCooldownReset = 3;
         private void Start()
         {
@@ -81,7 +81,7 @@ namespace PlayerInstance
                 return;
             }
 
-            m_posionCooldown -= Time.deltaTime;
+            m_poisonCooldown -= Time.deltaTime;
             
             // Only one action per frame; if several buttons go down together, the order A, Y, X, B
             // decides which wins.
@@ -135,34 +135,34 @@ namespace PlayerInstance
             else
             {
                 // Nearest-target search; the map is known to be non-empty here, so
-                // closestInteractable is set after the loop.
+                // closestCheerable is set after the loop.
                 float min = float.MaxValue;
-                Cheerable closestInteractable = null;
-                GameObject closesObject = null;
-                foreach (var interactable in m_cheerablesInRange)
+                Cheerable closestCheerable = null;
+                GameObject closestObject = null;
+                foreach (var cheerable in m_cheerablesInRange)
                 {
                     float distance =
-                        Vector3.Distance(this.transform.position, interactable.Key.transform.position);
+                        Vector3.Distance(this.transform.position, cheerable.Key.transform.position);
                     if (distance < min)
                     {
-                        closestInteractable = interactable.Value;
+                        closestCheerable = cheerable.Value;
                         min = distance;
-                        closesObject = interactable.Key;
+                        closestObject = cheerable.Key;
                     }
                 }
 
                 StartCoroutine(Cheering(false));
-                closestInteractable.Cheer(m_player, 0);
+                closestCheerable.Cheer(m_player, 0);
                 foreach (var objective in m_player.objectives)
                 {
                     if (objective.objectiveType == ObjectiveEnum.Cheering)
                     {
-                        // if closesObject has a PlayerInteraction Component, it is a player and we need the parent object
-                        if (closesObject.GetComponent<PlayerInteraction>() && closesObject.transform.parent != null)
-                            closesObject = closesObject.transform.parent.gameObject;
+                        // if closestObject has a PlayerInteraction Component, it is a player and we need the parent object
+                        if (closestObject.GetComponent<PlayerInteraction>() && closestObject.transform.parent != null)
+                            closestObject = closestObject.transform.parent.gameObject;
                         // Objectives store the player root object, so the comparison only matches
                         // after the step up to the parent above.
-                        if (closesObject.Equals(objective.playerToCheer))
+                        if (closestObject.Equals(objective.playerToCheer))
                         {
                             m_player.CompleteObjectiveIfPossible(ObjectiveEnum.Cheering);
                         }
@@ -230,9 +230,9 @@ namespace PlayerInstance
                 return;
             }
             
-            // m_posionCooldown counts down only in unblocked frames. With the default reset of 3,
+            // m_poisonCooldown counts down only in unblocked frames. With the default reset of 3,
             // poisoning again needs 3 seconds of unblocked time.
-            if (m_posionCooldown > 0)
+            if (m_poisonCooldown > 0)
                 return;
             
             float min = float.MaxValue;
@@ -255,7 +255,7 @@ namespace PlayerInstance
             closestKillable.Kill();
             Instantiate(poisonEffectPrefab, pos, Quaternion.identity);
             SFX.Instance.PlayGlobal(poisonSFXGroup);
-            m_posionCooldown = m_poisonCooldownReset;
+            m_poisonCooldown = m_poisonCooldownReset;
         }
 
         /// <summary>
