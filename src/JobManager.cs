@@ -82,17 +82,17 @@ public class JobManager : MonoBehaviour
 
     public void PrepareEvent(EventSpot eventSpot, int leaveFreeSpots){
         int maxParticipating = eventSpot.maxSpots-leaveFreeSpots;
-        int partipating = maxParticipating;
+        int participating = maxParticipating;
 
         if(!eventSpot.allAttend){
             // The exclusive upper bound means a random attendance never fills every spot: with
             // maxParticipating 9, the range is 4 to 8.
-            partipating = UnityEngine.Random.Range(maxParticipating/2, maxParticipating);
+            participating = UnityEngine.Random.Range(maxParticipating/2, maxParticipating);
         }
 
         eventSpot.eventStatus=EventSpot.EventStatus.prepare;
         // many jobs are created here but the npc could also have entered the think about there work state. In that case they fail to join, since an npc can only handle one job
-        for (int i = 0; i < partipating; i++)
+        for (int i = 0; i < participating; i++)
         {
             // With an empty pool, Range(0,0) returns 0 and the count check below stops before
             // indexing.
@@ -241,7 +241,6 @@ public class JobManager : MonoBehaviour
     /// </summary>
     public SpecialSpot ChooseSpecialSpot()
     {
-        int n = specialSpots.Count;
         float _sum = 0.0f;
 
         foreach (var spot in specialSpots) {
