@@ -120,7 +120,7 @@ public class ObjectiveManager : MonoBehaviour
             case PossibleObjectives.StealPainting:
                 // This assumes the four painting values follow StealPaintingBottomLeft
                 // consecutively in ObjectiveEnum. For example, a roll of 2 yields BottomLeft + 2.
-                return ObjectiveEnum.StealPaintingBottomLeft + (int)(UnityEngine.Random.Range(0, 4));
+                return ObjectiveEnum.StealPaintingBottomLeft + UnityEngine.Random.Range(0, 4);
         }
         return ObjectiveEnum.None;
     }
@@ -146,7 +146,6 @@ public class ObjectiveManager : MonoBehaviour
         List<GameObject> playerInstances
     )
     {
-        #region NEW CODE
         // Each player's objectives and list are found by its controller index.
         var controllerIndices = playerInstances.Select(p => p.GetComponent<Player>().ControllerIndex).ToList();
         foreach (int i in controllerIndices)
@@ -229,10 +228,6 @@ public class ObjectiveManager : MonoBehaviour
         {
             player.InitObjectives();
         }
-
-       
-        #endregion
-        
     }
 
     /// <summary>
