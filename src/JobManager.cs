@@ -159,8 +159,7 @@ public class JobManager : MonoBehaviour
         // participants[1] exists because the count check above demands exactly amount NPCs, so
         // amount must be at least 2.
         Vector3 location = NpcScript.RandomNavmeshLocation(5.0f, Midpoint(participants[0].transform.position, participants[1].transform.position));
-        Vector3 l = new Vector3(UnityEngine.Random.Range(-0.5f, 0.5f), 0, UnityEngine.Random.Range(-0.5f, 0.5f));
-        location += l;
+        location += new Vector3(UnityEngine.Random.Range(-0.5f, 0.5f), 0, UnityEngine.Random.Range(-0.5f, 0.5f));
 
         foreach (NpcScript n in participants){
             // At most 0.99 apart, within the 1 unit that Task_WaitForParticipants waits for.

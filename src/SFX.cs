@@ -97,8 +97,7 @@ public class SFX : MonoBehaviour
     // Gameobject and instead just plays the sound at the position of this object
     public void PlayGlobal(AudioMixerGroup category)
     {
-        var position = transform.position;
-        PlayAtPosition(category, position);
+        PlayAtPosition(category, transform.position);
     }
 
     // Version that is centered on a given position.
