@@ -9,7 +9,7 @@ using UnityEngine;
 public class EventSpot : MonoBehaviour /* makes it so Unity can use it to handle GameObjects */
 {
     /* used to differenciate this Collider from other Colliders put on the EventSpot-GameObject */
-    public new Collider coll;
+    public Collider coll;
 
     /* H and M stand for the string "Hour" and "Minute", in the case of preparation times,
        the vocabulary used to speak about these variables is "start" and "end".
